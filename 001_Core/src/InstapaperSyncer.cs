@@ -20,8 +20,8 @@ namespace Core
         private const string BUNDLE_BASE_NAME = "Instapaper-Package";
 
         private string _tempFolder = System.IO.Path.GetTempPath();
-        private const string BASE_DIR = @"\_wordcycler\";
-        private const string QUEUE_DIR = @"\wordcycler_queue\";
+        private static readonly string BASE_DIR = Path.DirectorySeparatorChar + "_wordcycler" + Path.DirectorySeparatorChar;
+        private static readonly string QUEUE_DIR = Path.DirectorySeparatorChar + "wordcycler_queue" + Path.DirectorySeparatorChar;
 
         private string _syncDataPath;
         private string _readerLocation;
@@ -226,9 +226,7 @@ namespace Core
             if (_username != username)
             {
                 _folderList = new List<FolderInfo>();
-
-                //use "toread" for the read later folder due to possible renaming issues with starred conflicts
-                _folderList.Add(new FolderInfo() { Name = "Read Later", Id = "toread" });
+                _folderList.Add(new FolderInfo() { Name = "Read Later", Id = "unread" });
             }
             _username = username;
 
@@ -246,7 +244,7 @@ namespace Core
                 _userId = "";
                 _username = "";
                 _folderList = new List<FolderInfo>();
-                _folderList.Add(new FolderInfo() { Name = "Read Later", Id = "toread" });
+                _folderList.Add(new FolderInfo() { Name = "Read Later", Id = "unread" });
                 SaveSyncData();
                 return;
             }
@@ -406,7 +404,7 @@ namespace Core
                 {
                     var fileName = article.FileName;
                     //must still deal with moving a new directory to device
-                    var articleDir = _readerLocation + BASE_DIR + folderinfo.DirName + @"\";
+                    var articleDir = _readerLocation + BASE_DIR + folderinfo.DirName + Path.DirectorySeparatorChar;
                     Directory.CreateDirectory(articleDir);
 
                     if (article.Status == StatusCodes.Downloaded)
@@ -416,8 +414,8 @@ namespace Core
                     }
                     else
                     {
-                        File.Copy(_queueLocation + folderinfo.DirName + @"\" + fileName, articleDir + fileName, true);
-                        File.Delete(_queueLocation + folderinfo.DirName + @"\" + fileName);
+                        File.Copy(_queueLocation + folderinfo.DirName + Path.DirectorySeparatorChar + fileName, articleDir + fileName, true);
+                        File.Delete(_queueLocation + folderinfo.DirName + Path.DirectorySeparatorChar + fileName);
                     }
 
                     var msg = new ArticleInfo() { 
@@ -440,9 +438,9 @@ namespace Core
 
         private void CopyBundleToDevice(FolderInfo folderinfo)
         {
-            var articleDir = _readerLocation + BASE_DIR + folderinfo.DirName + @"\";
+            var articleDir = _readerLocation + BASE_DIR + folderinfo.DirName + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(articleDir);
-            var fileName = BUNDLE_BASE_NAME + "." + _downloadFormat.ToString();
+            var fileName = BUNDLE_BASE_NAME + "." + _downloadFormat.ToString().ToLower();
 
             File.Copy(_tempFolder + fileName, articleDir + fileName, true);
             File.Delete(_tempFolder + fileName);
@@ -456,7 +454,7 @@ namespace Core
         {
             var allInfoArticles = folderinfo.Articles;
             var filteredArticlesInfo = allInfoArticles.Where(x => x.Status == StatusCodes.Transferred).ToList();
-            var articleDir = _readerLocation + BASE_DIR + folderinfo.DirName + @"\";
+            var articleDir = _readerLocation + BASE_DIR + folderinfo.DirName + Path.DirectorySeparatorChar;
             foreach (ArticleInfo article in filteredArticlesInfo)
             {
                 var fileName = articleDir + article.FileName;
@@ -535,7 +533,7 @@ namespace Core
             var filteredArticlesInfo = allInfoArticles.Where(x => x.Status == StatusCodes.Transferred
                                                                 && !folder.Articles.Any(y => y.Id == x.Id)).ToList();
 
-            var articleDir = _readerLocation + BASE_DIR + folderinfo.DirName + @"\";
+            var articleDir = _readerLocation + BASE_DIR + folderinfo.DirName + Path.DirectorySeparatorChar;
             foreach (ArticleInfo article in filteredArticlesInfo)
             {
                 string[] fileNames = Directory.GetFiles(articleDir, article.FileName.Split(new[] { '.' })[0] + ".*");
@@ -551,8 +549,8 @@ namespace Core
         private void DeleteOldBundle(FolderInfo folderinfo)
         {
             //We can just delete and replace since there's no syncing
-            var articleDir = _readerLocation + BASE_DIR + folderinfo.DirName + @"\";
-            var fileName = BUNDLE_BASE_NAME + "." + _downloadFormat.ToString();
+            var articleDir = _readerLocation + BASE_DIR + folderinfo.DirName + Path.DirectorySeparatorChar;
+            var fileName = BUNDLE_BASE_NAME + "." + _downloadFormat.ToString().ToLower();
             if (File.Exists(articleDir + fileName))
                 File.Delete(articleDir + fileName);
 

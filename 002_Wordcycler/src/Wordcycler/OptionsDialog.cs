@@ -39,7 +39,7 @@ namespace Wordcycler
             _username = username.Text = _syncer.Username;
 
             radioMobi.Checked = _syncer.DownloadFormat == DownloadFormats.Mobi;
-            radioEpub.Checked = _syncer.DownloadFormat == DownloadFormats.EPub;
+            radioEpub.Checked = _syncer.DownloadFormat == DownloadFormats.Epub;
 
             _linked = !(String.IsNullOrEmpty(_options.ReaderSerialNumber));
 
@@ -199,7 +199,7 @@ namespace Wordcycler
             _options.SyncOnInsert = boxSyncOnInsert.Checked;
 
             _syncer.DownloadFormat =
-                radioMobi.Checked ? DownloadFormats.Mobi : DownloadFormats.EPub;
+                radioMobi.Checked ? DownloadFormats.Mobi : DownloadFormats.Epub;
 
 
             // With no drive chosen, the previous serial number and document path stay as they
@@ -374,13 +374,13 @@ namespace Wordcycler
                 comboSize.Enabled = false;
                 // Setting SelectedIndex raises comboSize_SelectedIndexChanged, which writes the
                 // index back as a DownloadType. A starred folder's entry therefore ends up as
-                // TruncatedArticle.
+                // Packaged.
                 comboSize.SelectedIndex = 1;
             }
             else
             {
                 comboSize.Enabled = true;
-                comboSize.SelectedIndex = (syncedFolder.DownloadType == DownloadTypes.SelfContained) ? 0 : 1;
+                comboSize.SelectedIndex = (syncedFolder.DownloadType == DownloadTypes.Individual) ? 0 : 1;
             }
         }
 
@@ -404,7 +404,7 @@ namespace Wordcycler
                 if (folder == null)
                 {
                     folder = new FolderInfo { Name = checkedFolder.Name, Exists = true,
-                        Id = checkedFolder.Id, DownloadType = DownloadTypes.SelfContained}; 
+                        Id = checkedFolder.Id, DownloadType = DownloadTypes.Individual}; 
                 }
                 _syncedFolders.Add(folder);
 
@@ -416,7 +416,7 @@ namespace Wordcycler
                 else
                 {
                     comboSize.Enabled = true;
-                    comboSize.SelectedIndex = (folder.DownloadType == DownloadTypes.SelfContained) ? 0 : 1;
+                    comboSize.SelectedIndex = (folder.DownloadType == DownloadTypes.Individual) ? 0 : 1;
                 }
             }
             else
@@ -439,9 +439,9 @@ namespace Wordcycler
 
             if (folder != null)
             {
-                // Index 0 is "Individual Articles" (SelfContained) and index 1 is "All-In-One
-                // Bundle" (TruncatedArticle).
-                folder.DownloadType = (comboSize.SelectedIndex == 0) ? DownloadTypes.SelfContained : DownloadTypes.TruncatedArticle;
+                // Index 0 is "Individual Articles" (Individual) and index 1 is "All-In-One
+                // Bundle" (Packaged).
+                folder.DownloadType = (comboSize.SelectedIndex == 0) ? DownloadTypes.Individual : DownloadTypes.Packaged;
             }
 
         }
