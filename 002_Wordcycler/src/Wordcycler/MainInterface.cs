@@ -490,10 +490,10 @@ namespace Wordcycler
 
             if (!Syncer.IsSubscribed())
             {
-                string message = "The Instapaper account with the username " + Syncer.Username 
+                string subscribeMessage = "The Instapaper account with the username " + Syncer.Username 
                     + " is not a subscription account.  Wordcycler can only be used with subscription accounts. Do you want to find out more about subscribing to Instapaper?";
 
-                DialogResult result = MessageBox.Show(message, "Wordcycler", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
+                DialogResult result = MessageBox.Show(subscribeMessage, "Wordcycler", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
                 if (result == DialogResult.Yes)
                     Process.Start("http://www.instapaper.com/subscription");
                 nIcon.Icon = restIcon;
