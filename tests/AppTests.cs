@@ -34,6 +34,25 @@ namespace Tests
             get { return MainInterface.GetMainInterfaceObject(); }
         }
 
+        /// <summary>
+        /// Logs the app's syncer in to the sample account on server (subscribed if asked) and links
+        /// a stand-in reader "E:" (label Kindle) in the working directory, folder "documents".
+        /// </summary>
+        internal static InstapaperSyncer LogIn(StubServer server, bool subscribe)
+        {
+            Directory.CreateDirectory("E:/documents");
+            File.WriteAllLines("E:/volume.txt", new[] { "Kindle", "WC-TEST-1" });
+            Main.WordcyclerOptions.ReaderSerialNumber = "WC-TEST-1";
+            Main.WordcyclerOptions.ReaderDocumentPath = "documents";
+            Main.Reader = new ReaderManager("WC-TEST-1", "documents");
+            Main.Syncer.SetCredentials("reader@example.com", "secret");
+            if (subscribe)
+            {
+                server.Control("stub/subscribe", "username=reader@example.com");
+            }
+            return Main.Syncer;
+        }
+
         /// <summary>Runs action, closing the modal window (a MessageBox) it opens; returns that window's title.</summary>
         public static string CloseModal(Action action)
         {

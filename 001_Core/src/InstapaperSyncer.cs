@@ -256,6 +256,8 @@ namespace Core
             // in memory only.
             _encryptedToken = Encrypter.EncryptString(_token, PHRASE);
             _encryptedTokenSecret = Encrypter.EncryptString(_tokenSecret, PHRASE);
+            // The next sync builds its interface with the new token.
+            Instapaper = null;
 
             //get the userId
             string databaseURL = "https://www.instapaper.com/api/1/account/verify_credentials";
