@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Core;
 using Wordcycler;
@@ -73,6 +74,50 @@ namespace Tests
                 action();
             }
             return title;
+        }
+
+        /// <summary>
+        /// Runs action, answering the modal windows (MessageBoxes) it opens with answers in turn;
+        /// returns their texts (Mono's MessageBoxForm keeps its message in msgbox_text).
+        /// </summary>
+        public static List<string> Answer(Action action, params DialogResult[] answers)
+        {
+            var texts = new List<string>();
+            using (var timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                    if (form != null && texts.Count < answers.Length)
+                    {
+                        texts.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form));
+                        form.DialogResult = answers[texts.Count - 1];
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return texts;
+        }
+
+        /// <summary>
+        /// The last balloon shown, as "title|text": Mono's theme keeps it in balloon_window until
+        /// the next one.
+        /// </summary>
+        public static string LastBalloon()
+        {
+            var theme = typeof(Form).Assembly.GetType("System.Windows.Forms.ThemeEngine").GetProperty("Current", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+            var type = theme.GetType();
+            while (type.GetField("balloon_window", BindingFlags.Instance | BindingFlags.NonPublic) == null) type = type.BaseType;
+            var balloon = (Form)type.GetField("balloon_window", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(theme);
+            return balloon == null ? null : balloon.GetType().GetField("title", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(balloon) + "|" + balloon.Text;
+        }
+
+        /// <summary>Clicks the app's balloon: raises BalloonTipClicked of MainInterface's NotifyIcon nIcon.</summary>
+        public static void ClickBalloon()
+        {
+            var icon = typeof(MainInterface).GetField("nIcon", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Main);
+            typeof(NotifyIcon).GetMethod("OnBalloonTipClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(icon, new object[] { EventArgs.Empty });
         }
     }
 

@@ -25,16 +25,17 @@ namespace Core
         public InstapaperInterface(oAuthInstapaper oauth)
         {
             _oauth = oauth;
-            JArray user = JArray.Parse(_oauth.oAuthWebRequest(API_URL + "account/verify_credentials", null));
-            Subscriber = (string)user[0]["subscription_is_active"] == "1";
             ReloadFolders();
         }
 
         /// <summary>
-        /// Read Later and Starred come first, then the account's own folders.
+        /// Reads the subscription again (a user may subscribe while the program runs), then the
+        /// folders: Read Later and Starred first, then the account's own folders.
         /// </summary>
         public void ReloadFolders()
         {
+            JArray user = JArray.Parse(_oauth.oAuthWebRequest(API_URL + "account/verify_credentials", null));
+            Subscriber = (string)user[0]["subscription_is_active"] == "1";
             var folders = new List<Folder>();
             folders.Add(new Folder(_oauth, "unread", "Read Later", false));
             folders.Add(new Folder(_oauth, "starred", "Starred", true));
